@@ -2,6 +2,8 @@ using System;
 
 namespace WPFExplorer
 {
+    public enum FolderStyle { Standard, Pictures, Music, Documents }
+
     /// <summary>
     /// Counts the file extensions of one folder, then picks a view style from those counts and from
     /// where the folder is.

@@ -24,10 +24,12 @@ namespace WPFExplorer
         bool pauseEllipseAnim = false;
 
         public PictureViewer hostViewer;
+        Storyboard sb;
 
         public Gallery()
         {
             InitializeComponent();
+            sb = (Storyboard)vp.Resources["sb"];
             imgLoader = new ImageLoader();
 
             // This is a static link through which the loader reaches the gallery. Each new gallery
@@ -144,6 +146,12 @@ namespace WPFExplorer
             // the ring paused.
             if (e.RemovedItems.Count > 0 && !(e.RemovedItems[0] as Thumbnail).isFolder && (e.RemovedItems[0] as Thumbnail).Bmp!=null) { pauseEllipseAnim = true; } else { pauseEllipseAnim = false; }
             changeSelection();
+        }
+
+        private void lbThumbs_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            Thumbnail tn = getSelectedThumb();
+            if (tn != null && tn.isFolder) { loadFolder(tn.folderPath, true, false); }
         }
 
 

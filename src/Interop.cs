@@ -3,6 +3,42 @@ using System.Runtime.InteropServices;
 
 namespace WPFExplorer
 {
+    public struct RectStruct
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+    }
+
+    public struct PointStruct
+    {
+        public int X;
+        public int Y;
+    }
+
+    public struct MINMAXINFO
+    {
+        public PointStruct ptReserved;
+        public PointStruct ptMaxSize;
+        public PointStruct ptMaxPosition;
+        public PointStruct ptMinTrackSize;
+        public PointStruct ptMaxTrackSize;
+    }
+
+    public struct Margins
+    {
+        public int cxLeftWidth;
+        public int cxRightWidth;
+        public int cyTopHeight;
+        public int cyBottomHeight;
+    }
+
+    public enum MonitorOptions
+    {
+        MONITOR_DEFAULTTONEAREST = 2
+    }
+
     public struct MONITORINFO
     {
         public int Size;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -6,6 +7,10 @@ using System.Windows.Media.Imaging;
 
 namespace WPFExplorer
 {
+    public class ThumbnailCollection : ObservableCollection<Thumbnail>
+    {
+    }
+
     /// <summary>
     /// Data for one tile. The dependency-property accessors below go through Dispatcher.Invoke, so
     /// background threads can read and write them; a call from a background thread waits for the UI
