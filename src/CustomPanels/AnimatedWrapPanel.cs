@@ -25,8 +25,9 @@ namespace WPFExplorer.CustomPanels
 
         // The offset at which the tiles stood after the last arrange pass.
         private double arrangedOffset;
-        // Counts the animated passes, so that only the newest slide ends isAnimating.
+        // Counts the passes that started slides, so that only the newest slides end isAnimating.
         private int slidePass;
+        private bool sliding;
 
         protected void AnimatedArrange(UIElement child, Rect rect)
         {
@@ -44,8 +45,12 @@ namespace WPFExplorer.CustomPanels
             double from = tt.X + _HorizontalOffset - arrangedOffset;
             DoubleAnimation slide = new DoubleAnimation(from, 0, new Duration(TimeSpan.FromMilliseconds(250)));
             slide.DecelerationRatio = 1;
-            // This pass's number once ArrangeOverride has ended it.
-            int pass = slidePass + 1;
+            if (!sliding)
+            {
+                sliding = true;
+                slidePass++;
+            }
+            int pass = slidePass;
             slide.Completed += (s, e) => { if (pass == slidePass) { MainWindow.isAnimating = false; } };
             MainWindow.isAnimating = true;
             tt.BeginAnimation(TranslateTransform.XProperty, slide);
@@ -53,8 +58,8 @@ namespace WPFExplorer.CustomPanels
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            if (animated) { slidePass++; }
             animated = false;
+            sliding = false;
             arrangedOffset = _HorizontalOffset;
             return finalSize;
         }
