@@ -105,8 +105,8 @@ namespace WPFExplorer
                 // and the monitor is used. Example: a 40-pixel taskbar on the left gives X = 40.
                 mmi.ptMaxPosition.X = Math.Abs(rectWorkArea.Left - rectMonitorArea.Left);
                 mmi.ptMaxPosition.Y = Math.Abs(rectWorkArea.Top - rectMonitorArea.Top);
-                // In fullscreen the maximized size spans the whole monitor, covering the taskbar;
-                // otherwise it covers only the work area.
+                // In fullscreen the maximized window spans the whole monitor from its corner,
+                // covering the taskbar; otherwise it covers only the work area.
                 if (!MainWindow.instance.fullscreen)
                 {
                     mmi.ptMaxTrackSize.X = Math.Abs(rectWorkArea.Right - rectWorkArea.Left);
@@ -114,6 +114,8 @@ namespace WPFExplorer
                 }
                 else
                 {
+                    mmi.ptMaxPosition.X = 0;
+                    mmi.ptMaxPosition.Y = 0;
                     mmi.ptMaxTrackSize.X = Math.Abs(rectMonitorArea.Right - rectMonitorArea.Left);
                     mmi.ptMaxTrackSize.Y = Math.Abs(rectMonitorArea.Bottom - rectMonitorArea.Top);
                 }
