@@ -22,10 +22,13 @@ namespace WPFExplorer
         {
             
             // A tile is queued at most once; adding it again while it is still pending does
-            // nothing.
-            if (!list.Contains(f))
+            // nothing. The list is locked because the loader thread removes from it.
+            lock (list)
             {
-                list.Add(f);
+                if (!list.Contains(f))
+                {
+                    list.Add(f);
+                }
             }
            
 
@@ -38,7 +41,8 @@ namespace WPFExplorer
                 for (int i = 0; i < list.Count; i++)
                 {
                     
-                    FolderElement f = list[i];
+                    FolderElement f;
+                    lock (list) { f = list[i]; }
                     // Work on the next folder pauses while MainWindow.isAnimating is true,
                     // checking every 10 ms.
                     while (MainWindow.isAnimating)
@@ -208,7 +212,7 @@ namespace WPFExplorer
                     }), DispatcherPriority.ApplicationIdle);
                     // The tile is removed by value, and i steps back so the next tile, now moved
                     // to index i, is not skipped.
-                    list.Remove(f);
+                    lock (list) { list.Remove(f); }
                     i--;
                    
                 }

@@ -23,19 +23,23 @@ namespace WPFExplorer
         public static void AddImage(FileElement f)
         {
             
-            if (!list.Contains(f))
+            // The list is locked because the loader thread removes from it.
+            lock (list)
             {
-                // A cached thumbnail is applied at once on the caller's thread and never enters
-                // the queue.
-                if (ImageCacheManager.isCached(f.fullname))
+                if (!list.Contains(f))
                 {
-                    work(f, false);
-                    return;
+                    // A cached thumbnail is applied at once on the caller's thread and never
+                    // enters the queue.
+                    if (ImageCacheManager.isCached(f.fullname))
+                    {
+                        work(f, false);
+                        return;
+                    }
+                    // r.Next(0, Count) returns 0 through Count-1, so a new tile goes in front of
+                    // a random queued tile. It is added at the end only when the queue is empty.
+                    var rnd = r.Next(0, list.Count());
+                    list.Insert(rnd, f);
                 }
-                // r.Next(0, Count) returns 0 through Count-1, so a new tile goes in front of a
-                // random queued tile. It is added at the end only when the queue is empty.
-                var rnd = r.Next(0, list.Count());
-                list.Insert(rnd, f);
             }
            
 
@@ -89,9 +93,10 @@ namespace WPFExplorer
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    FileElement f = list[i];
+                    FileElement f;
+                    lock (list) { f = list[i]; }
                     work(f, true);
-                    list.Remove(f);
+                    lock (list) { list.Remove(f); }
                     i--;
                 }
                 if (!MainWindow.instance.running)

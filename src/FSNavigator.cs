@@ -103,7 +103,15 @@ namespace WPFExplorer
 
         public bool refresh()
         {
-            return LoadFolder(CurrentPath);
+            try
+            {
+                return LoadFolder(CurrentPath);
+            }
+            catch (Exception)
+            {
+                showLoadError(CurrentPath);
+                return false;
+            }
         }
 
         /// <summary>
@@ -134,13 +142,17 @@ namespace WPFExplorer
             }
             catch (Exception)
             {
-                MessageBox mb = new MessageBox();
-                mp.pnlHost.Child = mb;
-                mb.tbTitle.Text = "Error";
-                mb.tbMsg.Text = "Can't load " + path + ".";
-                mb.Close +=new Action(mp.pnlHost_Close);
-                mp.displayPanel();
+                showLoadError(path);
             }
+        }
+        private void showLoadError(string path)
+        {
+            MessageBox mb = new MessageBox();
+            mp.pnlHost.Child = mb;
+            mb.tbTitle.Text = "Error";
+            mb.tbMsg.Text = "Can't load " + path + ".";
+            mb.Close +=new Action(mp.pnlHost_Close);
+            mp.displayPanel();
         }
         private void navigated()
         {
@@ -157,7 +169,7 @@ namespace WPFExplorer
                 WPFExplorer.CustomPanels.AnimatedWrapPanel.itemHeight = 104;
             }
             if (currentFolderStyle == FolderStyle.Music) { mp.spBottom.Background = mp.Resources["znText"] as LinearGradientBrush; }
-            else { mp.tbPath.Foreground = mp.Resources["foregroundColor"] as Brush; }
+            else { mp.tbPath.Foreground = mp.Resources["foregroundColor"] as Brush; mp.spBottom.Background = null; }
             if (NavigationComplete != null) { NavigationComplete(); }
         }
         public void NavigateUp()
@@ -170,7 +182,7 @@ namespace WPFExplorer
         /// <summary>
         /// Valid only while backEntries has items (CanGoBack), because Pop on an empty stack
         /// throws. It calls LoadFolder directly rather than NavigateTo, so the forward stack is
-        /// kept.
+        /// kept. If the load fails, both stacks are put back and the error panel is shown.
         /// </summary>
         public void NavigateBack()
         {
@@ -178,7 +190,18 @@ namespace WPFExplorer
             forwardEntries.Push(CurrentPath);
             CanGoBack = (backEntries.Count > 0);
             CanGoForward = true;
-            LoadFolder(newpath);
+            try
+            {
+                LoadFolder(newpath);
+            }
+            catch (Exception)
+            {
+                forwardEntries.Pop();
+                backEntries.Push(newpath);
+                CanGoBack = true;
+                CanGoForward = (forwardEntries.Count > 0);
+                showLoadError(newpath);
+            }
         }
 
         /// <summary>
@@ -190,7 +213,18 @@ namespace WPFExplorer
             backEntries.Push(CurrentPath);
             CanGoBack = true;
             CanGoForward = (forwardEntries.Count > 0);
-            LoadFolder(newpath);
+            try
+            {
+                LoadFolder(newpath);
+            }
+            catch (Exception)
+            {
+                backEntries.Pop();
+                forwardEntries.Push(newpath);
+                CanGoForward = true;
+                CanGoBack = (backEntries.Count > 0);
+                showLoadError(newpath);
+            }
         }
 
         public event Action NavigationComplete;
@@ -230,7 +264,7 @@ namespace WPFExplorer
 
 
         /// <summary>
-        /// Always returns true. Failures come out as exceptions, which NavigateTo catches.
+        /// Always returns true. Failures come out as exceptions, which its callers catch.
         /// </summary>
         private bool LoadFolder(string newpath)
         {

@@ -30,6 +30,7 @@ namespace WPFExplorer
         {
             InitializeComponent();
             sb = (Storyboard)vp.Resources["sb"];
+            sb.Completed += new EventHandler(sb_Completed);
             imgLoader = new ImageLoader();
 
             // This is a static link through which the loader reaches the gallery. Each new gallery
@@ -56,7 +57,7 @@ namespace WPFExplorer
             if (!recursive) { fileName.Text = path; }
             else { fileName.Text = ""; }
             // Any exception ends the load without a message, and entries added before it stay in
-            // the list.
+            // the list; a loader thread created for them is still started.
             try
             {
                 ObjectDataProvider odp = this.Resources["thumbnails"] as ObjectDataProvider;
@@ -127,7 +128,10 @@ namespace WPFExplorer
 
                 if (clear) { ImageLoader.thread.Start(); }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (clear && ImageLoader.thread != null && (ImageLoader.thread.ThreadState & System.Threading.ThreadState.Unstarted) == System.Threading.ThreadState.Unstarted) { ImageLoader.thread.Start(); }
+            }
         }
 
 
@@ -185,7 +189,6 @@ namespace WPFExplorer
                 gm3d.BackMaterial = null;
             }
             transitionComplete = false;
-            sb.Completed += new EventHandler(sb_Completed);
             sb.Begin();
         }
 
@@ -224,7 +227,7 @@ namespace WPFExplorer
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
             var sbe = (Storyboard)myEllipse.Resources["ani"];
-            sbe.Stop(); 
+            sbe.Stop(myEllipse);
             hostViewer.Back();
         }
 

@@ -152,10 +152,10 @@ namespace WPFExplorer.CustomPanels
                 gr.posXend = posX + gr.cols * itemWidth;
                 posX = gr.posXend + separatorHorizontalSpace;
 
-                // firstVisible is set only once, from the first group that passes this test. E.g.
-                // xstart 450 in a group at 0 with itemWidth 200 gives column 2, so firstVisible =
-                // startIndex + 2 * itemsPerColumn.
-                if ((xstart <= gr.posXstart || gr.posXstart <= xend))
+                // firstVisible is set only once, from the first group that the viewport reaches.
+                // E.g. xstart 450 in a group at 0 with itemWidth 200 gives column 2, so
+                // firstVisible = startIndex + 2 * itemsPerColumn.
+                if ((xstart <= gr.posXend && gr.posXstart <= xend))
                 {
                     if (firstVisible == -1)
                     {
@@ -330,16 +330,18 @@ namespace WPFExplorer.CustomPanels
         /// <returns>Desired size</returns>
         protected override Size MeasureOverride(Size availableSize)
         {            
-            _availableSize = availableSize;
-
             // E.g. a height of 700 with itemHeight 200 gives 3 rows, and never fewer than 1. The
             // "mycomputer" view always uses 3 rows and 40 px gaps between groups.
-            itemsPerColumn = Math.Max(1, (int)_availableSize.Height / itemHeight );
+            itemsPerColumn = Math.Max(1, (int)availableSize.Height / itemHeight );
 
             if (MainWindow.instance.fs.CurrentPath == "mycomputer")
             {
                 itemsPerColumn = 3;
                 separatorHorizontalSpace = 40;
+            }
+            else
+            {
+                separatorHorizontalSpace = 10;
             }
 
             
@@ -374,6 +376,7 @@ namespace WPFExplorer.CustomPanels
             {
                 Separator sep = new Separator();
                 lb.Items.Insert(0, sep);
+                totalitems++;
             }
 
             for (int i = 0; i < totalitems; i++)
