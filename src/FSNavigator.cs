@@ -18,7 +18,7 @@ namespace WPFExplorer
         /// Must be set before any navigation, because every listing writes into this window's
         /// controls.
         /// </summary>
-        public static MainWindow mp = null;
+        public static MainWindow mainWindow = null;
 
         public static readonly DependencyProperty BottomColorProperty = DependencyProperty.Register("BottomColor", typeof(Brush), typeof(FSNavigator));
         public static readonly DependencyProperty BackgroundColorProperty = DependencyProperty.Register("BackgroundColor", typeof(SolidColorBrush), typeof(FSNavigator), new PropertyMetadata(new SolidColorBrush(Colors.Black)));
@@ -148,11 +148,11 @@ namespace WPFExplorer
         private void showLoadError(string path)
         {
             MessageBox mb = new MessageBox();
-            mp.pnlHost.Child = mb;
+            mainWindow.pnlHost.Child = mb;
             mb.tbTitle.Text = "Error";
             mb.tbMsg.Text = "Can't load " + path + ".";
-            mb.Close +=new Action(mp.pnlHost_Close);
-            mp.displayPanel();
+            mb.Close +=new Action(mainWindow.pnlHost_Close);
+            mainWindow.displayPanel();
         }
         private void navigated()
         {
@@ -168,8 +168,8 @@ namespace WPFExplorer
                 WPFExplorer.CustomPanels.AnimatedWrapPanel.itemWidth = 204;
                 WPFExplorer.CustomPanels.AnimatedWrapPanel.itemHeight = 104;
             }
-            if (currentFolderStyle == FolderStyle.Music) { mp.spBottom.Background = mp.Resources["znText"] as LinearGradientBrush; }
-            else { mp.tbPath.Foreground = mp.Resources["foregroundColor"] as Brush; mp.spBottom.Background = null; }
+            if (currentFolderStyle == FolderStyle.Music) { mainWindow.spBottom.Background = mainWindow.Resources["znText"] as LinearGradientBrush; }
+            else { mainWindow.tbPath.Foreground = mainWindow.Resources["foregroundColor"] as Brush; mainWindow.spBottom.Background = null; }
             if (NavigationComplete != null) { NavigationComplete(); }
         }
         public void NavigateUp()
@@ -283,18 +283,18 @@ namespace WPFExplorer
 
             CanGoToMyComputer = true;
             CanGoUp = true;
-            mp.lbFiles.Items.Clear();
-            mp.tbPath.Text = di.Name;
+            mainWindow.lbFiles.Items.Clear();
+            mainWindow.tbPath.Text = di.Name;
 
             // The trailing backslash is trimmed before one is added, so roots don't end up
             // doubled. Parent "C:\" gives "C:\", and parent "C:\Users" gives "C:\Users\".
-            if (di.Parent != null) { mp.tbPath2.Text = di.Parent.FullName.TrimEnd(new char[] { '\\' }) + "\\"; }
-            else { mp.tbPath2.Text = ""; }
+            if (di.Parent != null) { mainWindow.tbPath2.Text = di.Parent.FullName.TrimEnd(new char[] { '\\' }) + "\\"; }
+            else { mainWindow.tbPath2.Text = ""; }
 
             foreach (DirectoryInfo d in dirs)
             {
                 if (isHiddenFolder(d)) { continue; }
-                mp.lbFiles.Items.Add(new FSFolder() 
+                mainWindow.lbFiles.Items.Add(new FSFolder() 
                 {
                     fullname = d.FullName,
                     FName = d.Name
@@ -317,7 +317,7 @@ namespace WPFExplorer
                 // Hidden files are skipped before this point, so they don't affect the folder
                 // style.
                 ft.addExtension(file.ext);
-                mp.lbFiles.Items.Add(file);
+                mainWindow.lbFiles.Items.Add(file);
             }
             currentFolderStyle = ft.getFolderStyle(newpath);
             // CurrentPath is set only after both listings finish. A failure above leaves the
@@ -330,23 +330,23 @@ namespace WPFExplorer
         private void DisplayMyComputer()
         {
             CurrentPath = "mycomputer";
-            mp.tbPath.Text = "My Computer";
-            mp.tbPath2.Text = "";
-            mp.lbFiles.Items.Clear();
+            mainWindow.tbPath.Text = "My Computer";
+            mainWindow.tbPath2.Text = "";
+            mainWindow.lbFiles.Items.Clear();
 
-            mp.lbFiles.Items.Add(new Separator() { header = "Common Folders" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathMyDocuments, FName = "My Documents" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathMyPictures, FName = "My Pictures" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathMyMusic, FName = "My Music" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathMyVideos, FName = "My Videos" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathMyDownloads, FName = "My Downloads" });
+            mainWindow.lbFiles.Items.Add(new Separator() { header = "Common Folders" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathMyDocuments, FName = "My Documents" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathMyPictures, FName = "My Pictures" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathMyMusic, FName = "My Music" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathMyVideos, FName = "My Videos" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathMyDownloads, FName = "My Downloads" });
 
 
-            mp.lbFiles.Items.Add(new Separator() { header = "Profiles" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathPersonalFolders, FName = "Personal Folders" });
-            mp.lbFiles.Items.Add(new FSFolder() { fullname = pathSharedFolders, FName = "Public Folders" });
+            mainWindow.lbFiles.Items.Add(new Separator() { header = "Profiles" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathPersonalFolders, FName = "Personal Folders" });
+            mainWindow.lbFiles.Items.Add(new FSFolder() { fullname = pathSharedFolders, FName = "Public Folders" });
 
-            mp.lbFiles.Items.Add(new Separator() { header = "Drives" });
+            mainWindow.lbFiles.Items.Add(new Separator() { header = "Drives" });
 
             string[] drives = System.IO.Directory.GetLogicalDrives();
             foreach (string s in drives)
@@ -374,7 +374,7 @@ namespace WPFExplorer
                     drivename =d.VolumeLabel;
                 }
 
-                mp.lbFiles.Items.Add(new FSDrive()
+                mainWindow.lbFiles.Items.Add(new FSDrive()
                 {
                     Fsfolder = new FSFolder() { fullname = s, FName = s.TrimEnd(new char[] { '\\' }) },
                     format = format,

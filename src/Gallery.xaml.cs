@@ -35,7 +35,7 @@ namespace WPFExplorer
 
             // This is a static link through which the loader reaches the gallery. Each new gallery
             // overwrites it.
-            ImageLoader.mainPage = this;
+            ImageLoader.gallery = this;
             Image ImgSource = this.Resources["imgPreview"] as Image;
             Image ImgDest = this.Resources["imgPreview2"] as Image;
 

@@ -20,7 +20,7 @@ namespace WPFExplorer
     /// </summary>
     public class ImageLoader
     {
-        public static Gallery mainPage;
+        public static Gallery gallery;
         public static Thread thread;
         public static ThreadControl threadInfo;
 
@@ -84,7 +84,7 @@ namespace WPFExplorer
                 // the selected one.
                 if (tn.switchTo)
                 {
-                    Gallery page = mainPage;
+                    Gallery page = gallery;
                     page.Dispatcher.Invoke(new Action(() =>
                     {
                         if (page.getSelectedThumb() == tn) { page.changeSelection(); }

@@ -31,7 +31,7 @@ namespace WPFExplorer
         public MainWindow()
         {
             instance = this;
-            FSNavigator.mp = this;
+            FSNavigator.mainWindow = this;
             InitializeComponent();
             DataContext = fs;
             fs.NavigationComplete += fs_NavigationComplete;
