@@ -171,16 +171,16 @@ namespace WPFExplorer
             {
                 completeTransition();
             }
-            var ImgSource = this.Resources["imgPreview2"] as Image;
+            var ImgDest = this.Resources["imgPreview2"] as Image;
 
             if (tn != null && !tn.isFolder && tn.Bmp != null)
             {
                 fileName.Text = tn.Text + " (in " + System.IO.Path.GetDirectoryName(tn.ThumbnailUri.OriginalString) + ")";
-                ImgSource.Source = tn.Bmp;
+                ImgDest.Source = tn.Bmp;
             }
             else
             {
-                ImgSource.Source = null;
+                ImgDest.Source = null;
                 if (tn != null)
                 {
                     if (!tn.isFolder) { tn.switchTo = true; }

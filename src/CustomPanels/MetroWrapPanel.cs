@@ -455,10 +455,10 @@ namespace WPFExplorer.CustomPanels
 
             // The visible range is in pixels, from the offset to the offset plus the viewport
             // width.
-            int visibleItemsStartIndex = (int)this._HorizontalOffset;
-            int visibleItemsEndIndex = visibleItemsStartIndex + (int)_availableSize.Width;
+            int visibleStartX = (int)this._HorizontalOffset;
+            int visibleEndX = visibleStartX + (int)_availableSize.Width;
 
-            if (!this.requestVisibleItems(visibleItemsStartIndex, visibleItemsEndIndex))
+            if (!this.requestVisibleItems(visibleStartX, visibleEndX))
             {
                 return _availableSize;
             }
