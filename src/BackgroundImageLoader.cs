@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 
 using System.Windows;
@@ -37,8 +36,7 @@ namespace WPFExplorer
                     }
                     // r.Next(0, Count) returns 0 through Count-1, so a new tile goes in front of
                     // a random queued tile. It is added at the end only when the queue is empty.
-                    var rnd = r.Next(0, list.Count());
-                    list.Insert(rnd, f);
+                    list.Insert(r.Next(0, list.Count), f);
                 }
             }
            

@@ -36,8 +36,6 @@ namespace WPFExplorer
             // This is a static link through which the loader reaches the gallery. Each new gallery
             // overwrites it.
             ImageLoader.gallery = this;
-            Image ImgSource = this.Resources["imgPreview"] as Image;
-            Image ImgDest = this.Resources["imgPreview2"] as Image;
 
             Storyboard sbe = (Storyboard)myEllipse.Resources["ani"];
             // Started as controllable so that changeSelection and sb_Completed can Pause and
@@ -82,11 +80,9 @@ namespace WPFExplorer
                 // No parent entry is added at a drive root.
                 if (!recursive && (path != System.IO.Path.GetPathRoot(path)))
                 {
-                    string tpath = path.TrimEnd(new char[] { '\\' });
-                    tpath = dinfo.Parent.FullName;
                     Thumbnail tn = new Thumbnail(null, imgLoader);
                     tn.Bmp = new BitmapImage(new Uri("pack://application:,,,/images/folder.png"));
-                    tn.folderPath = tpath;
+                    tn.folderPath = dinfo.Parent.FullName;
                     tn.Text = "parentFolder";
                     thumbs.Add(tn);
                 }
@@ -107,8 +103,7 @@ namespace WPFExplorer
                     }
                 }
                 List<string> itemNames = new List<string>(100);
-                FileInfo[] ffiles = null;
-                ffiles = dinfo.GetFiles("*.jpg", sr);
+                FileInfo[] ffiles = dinfo.GetFiles("*.jpg", sr);
                 for (int i = 0; i < ffiles.Length; i++) { itemNames.Add(ffiles[i].FullName); }
                 ffiles = dinfo.GetFiles("*.jpeg", sr);
                 for (int i = 0; i < ffiles.Length; i++) { itemNames.Add(ffiles[i].FullName); }
@@ -145,7 +140,6 @@ namespace WPFExplorer
 
         private void lbThumbs_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var st = (lbThumbs.SelectedItem as Thumbnail);
             // Records whether the item being left was a loaded image. changeSelection then keeps
             // the ring paused.
             if (e.RemovedItems.Count > 0 && !(e.RemovedItems[0] as Thumbnail).isFolder && (e.RemovedItems[0] as Thumbnail).Bmp!=null) { pauseEllipseAnim = true; } else { pauseEllipseAnim = false; }
