@@ -256,9 +256,9 @@ namespace WPFExplorer
         public static string getSizeText(long size, string customFormat)
         {
             if (size < 1024) { return size + " octets"; }
-            if (size < 1048576) { return String.Format(customFormat + " KB", (double)size / 1024.0); }
-            if (size < 1073741824) { return String.Format(customFormat + " MB", (double)size / (1024.0 * 1024.0)); }
-            return String.Format(customFormat + " GB", (double)size / (1024.0 * 1024.0 * 1024.0));
+            if (size < 1048576) { return String.Format(customFormat + " KB", size / 1024.0); }
+            if (size < 1073741824) { return String.Format(customFormat + " MB", size / (1024.0 * 1024.0)); }
+            return String.Format(customFormat + " GB", size / (1024.0 * 1024.0 * 1024.0));
         }
 
 

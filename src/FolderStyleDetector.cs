@@ -44,9 +44,9 @@ namespace WPFExplorer
             int total=pictures+musics+documents+other;
             // A share above one half overrides the style chosen from the location. With no files,
             // total is 0 and 0/0 is NaN. NaN compares false, so the location result stands.
-            if (((float)pictures / (float)total) > 0.5f) { res = FolderStyle.Pictures; }
+            if (((float)pictures / total) > 0.5f) { res = FolderStyle.Pictures; }
             else
-                if (((float)musics / (float)total) > 0.5f) { res = FolderStyle.Music; }
+                if (((float)musics / total) > 0.5f) { res = FolderStyle.Music; }
 
             return res;
         }

@@ -82,7 +82,7 @@ namespace WPFExplorer
                     handled = true;
                     break;
             }
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
         private static void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)

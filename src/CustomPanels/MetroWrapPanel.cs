@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using Microsoft.WindowsAPICodePack;
 
 
 namespace WPFExplorer.CustomPanels
@@ -160,7 +159,7 @@ namespace WPFExplorer.CustomPanels
                     if (firstVisible == -1)
                     {
                         int posstart = xstart - gr.posXstart;
-                        int visiblecol = (int)((posstart) / itemWidth);
+                        int visiblecol = posstart / itemWidth;
                         firstVisible = gr.startIndex + visiblecol * itemsPerColumn;
                                                 
                     }
@@ -173,7 +172,7 @@ namespace WPFExplorer.CustomPanels
                     // The range reaches two columns past the viewport end and is capped at
                     // totalitems; a later group can overwrite it. E.g. xend 1000, itemWidth 200
                     // and 3 per column give startIndex + 21.
-                    int endcol = (int)Math.Max(posend / itemWidth, 1) + 2;
+                    int endcol = Math.Max(posend / itemWidth, 1) + 2;
                     lastVisible = Math.Min(totalitems, gr.startIndex + endcol * itemsPerColumn);
 
                 }
@@ -403,7 +402,7 @@ namespace WPFExplorer.CustomPanels
             {
                 Group gr = groups[i];
                 // E.g. 7 items with 3 per column need ceil(2.33) = 3 columns.
-                gr.cols = (int)Math.Ceiling((double)gr.itemsCount / (double)itemsPerColumn);
+                gr.cols = (int)Math.Ceiling((double)gr.itemsCount / itemsPerColumn);
                 totalcols += gr.cols;
             }
 
