@@ -147,12 +147,7 @@ namespace WPFExplorer
         }
         private void showLoadError(string path)
         {
-            MessageBox mb = new MessageBox();
-            mainWindow.pnlHost.Child = mb;
-            mb.tbTitle.Text = "Error";
-            mb.tbMsg.Text = "Can't load " + path + ".";
-            mb.Close +=new Action(mainWindow.pnlHost_Close);
-            mainWindow.displayPanel();
+            mainWindow.showError("Can't load " + path + ".");
         }
         private void navigated()
         {

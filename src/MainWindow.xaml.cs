@@ -79,6 +79,19 @@ namespace WPFExplorer
             pnlHost.Visibility = Visibility.Visible;
         }
 
+        /// <summary>
+        /// Shows an error message in pnlHost; its OK button closes the panel.
+        /// </summary>
+        public void showError(string message)
+        {
+            MessageBox mb = new MessageBox();
+            pnlHost.Child = mb;
+            mb.tbTitle.Text = "Error";
+            mb.tbMsg.Text = message;
+            mb.Close +=new Action(pnlHost_Close);
+            displayPanel();
+        }
+
         public void pnlHost_Close()
         {
             pnlHost.Visibility = Visibility.Collapsed;
@@ -128,13 +141,7 @@ namespace WPFExplorer
 
         private void btnNewFolder_Click(object sender, RoutedEventArgs e)
         {
-            if (fs.CreateFolder(tbFolderName.Text)) { return; }
-            MessageBox mb = new MessageBox();
-            mb.tbTitle.Text = "Error";
-            mb.tbMsg.Text = "Can't create the folder \"" + tbFolderName.Text + "\".";
-            mb.Close += new Action(pnlHost_Close);
-            pnlHost.Child = mb;
-            displayPanel();
+            if (!fs.CreateFolder(tbFolderName.Text)) { showError("Can't create the folder \"" + tbFolderName.Text + "\"."); }
         }
     }
 }
